@@ -45,6 +45,12 @@ namespace Dravotra.AspNet
             return await Task.FromResult(AuthenticateResult.Success(ticket));
         }
 
+        protected override Task HandleChallengeAsync(AuthenticationProperties properties)
+        {
+            // La réponse 401 "Invalid Token" est déjà écrite par HandleAuthenticateAsync
+            return Response.HasStarted ? Task.CompletedTask : base.HandleChallengeAsync(properties);
+        }
+
         private static bool TokenMatches(string? expected, StringValues provided)
         {
             if (string.IsNullOrEmpty(expected) || provided.Count != 1 || provided[0] is null)
