@@ -38,7 +38,8 @@ namespace Dravotra.AspNet.Tests
         private readonly Appels _appels = new();
 
         // Démarre un hôte Kestrel réel câblé comme une application hôte, puis envoie un PATCH
-        private async Task<(HttpStatusCode, string)> Envoyer(string chemin, string? token, string tokenAttendu = "secret")
+        // (tokenAttendu null : le schéma est enregistré sans jeton)
+        private async Task<(HttpStatusCode, string)> Envoyer(string chemin, string? token, string? tokenAttendu = "secret")
         {
             var builder = WebApplication.CreateBuilder();
             builder.WebHost.UseUrls("http://127.0.0.1:0");
@@ -46,7 +47,8 @@ namespace Dravotra.AspNet.Tests
             builder.Services.AddSingleton(_appels);
             builder.Services.AddControllers().AddApplicationPart(typeof(EditionUserDravotraController).Assembly);
             builder.Services.RegisterEditionUserDravotraServices<ServiceTest>();
-            builder.Services.AddAuthentication().AddEditionUserDravotraAuthentication(tokenAttendu);
+            var authentication = builder.Services.AddAuthentication();
+            _ = tokenAttendu is null ? authentication.AddEditionUserDravotraAuthentication() : authentication.AddEditionUserDravotraAuthentication(tokenAttendu);
             await using var app = builder.Build();
             app.UseAuthentication();
             app.UseAuthorization();
@@ -84,7 +86,8 @@ namespace Dravotra.AspNet.Tests
         [Theory]
         [InlineData("secret", "mauvais")]
         [InlineData("", "")]
-        public async Task TokenInvalide_Renvoie401InvalidToken(string tokenAttendu, string token)
+        [InlineData(null, "YOUR_TOKEN_HERE")]
+        public async Task TokenInvalide_Renvoie401InvalidToken(string? tokenAttendu, string token)
         {
             var (statut, corps) = await Envoyer("jean.dupont/AG01", token, tokenAttendu);
 

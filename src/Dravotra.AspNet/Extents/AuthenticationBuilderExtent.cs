@@ -4,7 +4,7 @@ namespace Dravotra.AspNet.Extents
 {
   public static class AuthenticationBuilderExtent
   {
-    public static AuthenticationBuilder AddEditionUserDravotraAuthentication(this AuthenticationBuilder authenticationBuilder, string token = "YOUR_TOKEN_HERE")
+    public static AuthenticationBuilder AddEditionUserDravotraAuthentication(this AuthenticationBuilder authenticationBuilder, string? token = null)
     {
       return authenticationBuilder.AddScheme<EditionUserDravotraAuthenticationSchemeOptions, EditionUserDravotraAuthenticationScheme>(EditionUserDravotraAuthenticationDefaults.AuthenticationScheme, option =>
       {
