@@ -27,7 +27,7 @@ namespace Dravotra.AspNet
 
             if (!TokenMatches(Options.Token, tokenValue))
             {
-                Request.HttpContext.Response.StatusCode = 401;
+                Request.HttpContext.Response.StatusCode = StatusCodes.Status401Unauthorized;
                 await Request.HttpContext.Response.WriteAsync("Invalid Token");
                 return await Task.FromResult(AuthenticateResult.Fail($"Invalid Token."));
             }
