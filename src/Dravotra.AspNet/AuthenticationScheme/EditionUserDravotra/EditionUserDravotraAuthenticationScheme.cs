@@ -22,14 +22,14 @@ namespace Dravotra.AspNet
             if (!Request.Headers.TryGetValue(EditionUserDravotraAuthenticationDefaults.HeaderKey, out var tokenValue))
             {
                 // Header not exist
-                return await Task.FromResult(AuthenticateResult.Fail($"Header Not Found."));
+                return AuthenticateResult.Fail("Header Not Found.");
             }
 
             if (!TokenMatches(Options.Token, tokenValue))
             {
                 Request.HttpContext.Response.StatusCode = StatusCodes.Status401Unauthorized;
                 await Request.HttpContext.Response.WriteAsync("Invalid Token");
-                return await Task.FromResult(AuthenticateResult.Fail($"Invalid Token."));
+                return AuthenticateResult.Fail("Invalid Token.");
             }
 
             var identity = new ClaimsIdentity(EditionUserDravotraAuthenticationDefaults.AuthenticationType);
@@ -42,7 +42,7 @@ namespace Dravotra.AspNet
                 }
             };
             
-            return await Task.FromResult(AuthenticateResult.Success(ticket));
+            return AuthenticateResult.Success(ticket);
         }
 
         protected override Task HandleChallengeAsync(AuthenticationProperties properties)
